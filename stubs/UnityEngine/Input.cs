@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         None = 0,
         Space = 32,
-        A = 97,
         JoystickButton0 = 330,
         JoystickButton1,
         JoystickButton2,
