@@ -282,8 +282,9 @@ public class SRThreeGlassesCamera
     }
 
     /// <summary>
-    /// Asset loading may complete later, yet the return value is always InitTreeStructure's true.
-    /// Callers should wait for the callback before using the rig.
+    /// Asset loading may complete later: the return value is false when the camera asset is found
+    /// missing at once, and IsInitFinish turns false when it is found missing later. Callers should
+    /// wait for the callback before using the rig.
     /// </summary>
     public bool Init(Action<ISRDeviceMainInput> OnCreate3DInputModelFinish)
     {
@@ -312,6 +313,7 @@ public class SRThreeGlassesCamera
             if (assetGo == null)
             {
                 Debug.LogError("Can not find the asset boundle of camera.");
+                m_isInitFinish = false;
                 return;
             }
             m_root = UnityEngine.Object.Instantiate(assetGo);
