@@ -215,7 +215,7 @@ public class SRThreeGlassesCamera
     /// </summary>
     private void InitTGDevice()
     {
-        VRCameraObj = m_root.transform.Find("Rotater").transform.Find("Slider").transform.Find("Camera").gameObject;
+        VRCameraObj = m_root.transform.Find("Rotater").Find("Slider").Find("Camera").gameObject;
         Wand = VRCameraObj.transform.Find("Wand").gameObject;
         LeftWand = Wand.transform.Find("LeftWand").gameObject;
         RightWand = Wand.transform.Find("RightWand").gameObject;
@@ -229,10 +229,10 @@ public class SRThreeGlassesCamera
         }
 
         // Reuses a ThreeGlassesManager already on the prefab rather than adding a second one.
-        var SeeMG = VRCameraObj.gameObject.GetComponent<ThreeGlassesManager>();
+        var SeeMG = VRCameraObj.GetComponent<ThreeGlassesManager>();
         if (SeeMG == null)
         {
-            SeeMG = VRCameraObj.gameObject.AddComponent<ThreeGlassesManager>();
+            SeeMG = VRCameraObj.AddComponent<ThreeGlassesManager>();
         }
         SeeMG.cloneTargetCamera = VRCameraObj.GetComponent<Camera>();
         m_culCamera = VRCameraObj.GetComponent<Camera>();
@@ -245,16 +245,16 @@ public class SRThreeGlassesCamera
 
         SRHelper.Reset(m_culCamera.gameObject);
 
-        var LeftScript = LeftWand.gameObject.GetComponent<ThreeGlassesWandBind>();
-        var RightScript = RightWand.gameObject.GetComponent<ThreeGlassesWandBind>();
+        var LeftScript = LeftWand.GetComponent<ThreeGlassesWandBind>();
+        var RightScript = RightWand.GetComponent<ThreeGlassesWandBind>();
         if (LeftScript == null)
         {
-            LeftScript = LeftWand.gameObject.AddComponent<ThreeGlassesWandBind>();
+            LeftScript = LeftWand.AddComponent<ThreeGlassesWandBind>();
         }
 
         if (RightScript == null)
         {
-            RightScript = RightWand.gameObject.AddComponent<ThreeGlassesWandBind>();
+            RightScript = RightWand.AddComponent<ThreeGlassesWandBind>();
         }
 
         // Each wand binding is given its side explicitly. A component that came with the prefab is
@@ -266,18 +266,18 @@ public class SRThreeGlassesCamera
         // left and right of it, and each model 0.1 back at 1.5x scale.
         Wand.transform.localPosition = Vector3.forward * 2f;
 
-        LeftWand.transform.localPosition = Vector3.right * -1f * 0.1f;
+        LeftWand.transform.localPosition = -Vector3.right * 0.1f;
         LeftWand.transform.localRotation = Quaternion.identity;
 
-        RightWand.transform.localPosition = Vector3.right * 1f * 0.1f;
+        RightWand.transform.localPosition = Vector3.right * 0.1f;
         RightWand.transform.localRotation = Quaternion.identity;
 
         LeftWand_3Wand.transform.localPosition = -Vector3.forward * 0.1f;
-        LeftWand_3Wand.transform.localEulerAngles = new Vector3(0, 0, 0);
+        LeftWand_3Wand.transform.localEulerAngles = Vector3.zero;
         LeftWand_3Wand.transform.localScale = Vector3.one * 1.5f;
 
         RightWand_3Wand.transform.localPosition = -Vector3.forward * 0.1f;
-        RightWand_3Wand.transform.localEulerAngles = new Vector3(0, 0, 0);
+        RightWand_3Wand.transform.localEulerAngles = Vector3.zero;
         RightWand_3Wand.transform.localScale = Vector3.one * 1.5f;
     }
 

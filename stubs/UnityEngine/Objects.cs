@@ -98,8 +98,6 @@ namespace UnityEngine
 
         public Transform transform { get; }
 
-        public GameObject gameObject { get { return this; } }
-
         public bool activeSelf { get; private set; } = true;
 
         public void SetActive(bool value)
@@ -178,8 +176,6 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
-
-        public Transform transform { get { return gameObject.transform; } }
 
         public T GetComponent<T>()
         {
