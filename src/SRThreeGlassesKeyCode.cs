@@ -137,8 +137,7 @@ internal static class SRTGInput
     {
         if (key >= VLKeyCode.SR_Btn_1 && key <= VLKeyCode.SR_Btn_20)
         {
-            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = null;
-            deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).v;
+            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).v;
             // Needs both the live button state and the stored press mode. A stale HOLDDOWN mode
             // with the button already released gives false.
             if (SRThreeGlassesDevice.GetThreeGlassKey(key))
@@ -163,8 +162,7 @@ internal static class SRTGInput
     {
         if (key >= VLKeyCode.SR_Btn_1 && key <= VLKeyCode.SR_Btn_20)
         {
-            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = null;
-            deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).v;
+            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).v;
             // Press-start is taken from the stored mode alone, unlike GetKey, which also checks
             // the live button state.
             if (deviceTGinput.data.mode == SRThreeGlassesDevice.PressMode.DOWN)
@@ -184,8 +182,7 @@ internal static class SRTGInput
     {
         if (key >= VLKeyCode.SR_Btn_1 && key <= VLKeyCode.SR_Btn_20)
         {
-            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = null;
-            deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).v;
+            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).v;
 
             // Release counts only when the button is no longer held and the mode reads UP. This
             // keeps a re-pressed button from also reporting release.
