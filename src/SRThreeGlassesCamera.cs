@@ -229,12 +229,12 @@ public class SRThreeGlassesCamera
         }
 
         // Reuses a ThreeGlassesManager already on the prefab rather than adding a second one.
-        var SeeMG = VRCameraObj.GetComponent<ThreeGlassesManager>();
-        if (SeeMG == null)
+        var ManagerScript = VRCameraObj.GetComponent<ThreeGlassesManager>();
+        if (ManagerScript == null)
         {
-            SeeMG = VRCameraObj.AddComponent<ThreeGlassesManager>();
+            ManagerScript = VRCameraObj.AddComponent<ThreeGlassesManager>();
         }
-        SeeMG.cloneTargetCamera = VRCameraObj.GetComponent<Camera>();
+        ManagerScript.cloneTargetCamera = VRCameraObj.GetComponent<Camera>();
         m_culCamera = VRCameraObj.GetComponent<Camera>();
         m_cameraObject = m_culCamera.gameObject;
         m_rotator = m_root.transform.Find("Rotater").gameObject;

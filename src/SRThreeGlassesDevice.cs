@@ -83,9 +83,9 @@ public class SRThreeGlassesDevice
         bool anyUp = false;
         foreach (ThreeGlassKeyCodeInfo info in keyCodeInfos)
         {
-            KeyData data = info.v.data;
+            KeyData data = info.deviceInput.data;
             bool wasPressed = data.mode == PressMode.DOWN || data.mode == PressMode.HOLDDOWN;
-            if (info.v.IsPressed())
+            if (info.deviceInput.IsPressed())
             {
                 data.mode = wasPressed ? PressMode.HOLDDOWN : PressMode.DOWN;
             }
@@ -134,6 +134,6 @@ public class SRThreeGlassesDevice
     /// </summary>
     public static bool GetThreeGlassKey(VLKeyCode key)
     {
-        return Instance.GetKeyCodeInfo(key).v.IsPressed();
+        return Instance.GetKeyCodeInfo(key).deviceInput.IsPressed();
     }
 }

@@ -82,8 +82,8 @@ public class SRThreeGlassesInput : SRDeviceInputBase
                 // up among the registered key-code parts.
                 if (keyCode == null)
                 {
-                    var vts = SRVLInputManager.GetActiveDevicePartManager()?.GetDevicePartsByType<ISRDeviceKeyCode>();
-                    foreach (var item in vts)
+                    var keyCodeParts = SRVLInputManager.GetActiveDevicePartManager()?.GetDevicePartsByType<ISRDeviceKeyCode>();
+                    foreach (var item in keyCodeParts)
                     {
                         var att = item.GetType().GetCustomAttributes(typeof(RegisterAttribute), true) as
                             RegisterAttribute[];
@@ -466,12 +466,12 @@ public class ThreeGlassKeyCodeInfo
 {
     public VLKeyCode vkeycode;
     public string skeycode;
-    public SRThreeGlassesDevice.DeviceTGInput v;
+    public SRThreeGlassesDevice.DeviceTGInput deviceInput;
 
-    public ThreeGlassKeyCodeInfo(VLKeyCode vkeycode, string skeycode, SRThreeGlassesDevice.DeviceTGInput v)
+    public ThreeGlassKeyCodeInfo(VLKeyCode vkeycode, string skeycode, SRThreeGlassesDevice.DeviceTGInput deviceInput)
     {
         this.vkeycode = vkeycode;
         this.skeycode = skeycode;
-        this.v = v;
+        this.deviceInput = deviceInput;
     }
 }

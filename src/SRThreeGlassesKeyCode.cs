@@ -137,7 +137,7 @@ internal static class SRTGInput
     {
         if (key >= VLKeyCode.SR_Btn_1 && key <= VLKeyCode.SR_Btn_20)
         {
-            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).v;
+            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).deviceInput;
             // Needs both the live button state and the stored press mode. A stale HOLDDOWN mode
             // with the button already released gives false.
             if (SRThreeGlassesDevice.GetThreeGlassKey(key))
@@ -162,7 +162,7 @@ internal static class SRTGInput
     {
         if (key >= VLKeyCode.SR_Btn_1 && key <= VLKeyCode.SR_Btn_20)
         {
-            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).v;
+            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).deviceInput;
             // Press-start is taken from the stored mode alone, unlike GetKey, which also checks
             // the live button state.
             if (deviceTGinput.data.mode == SRThreeGlassesDevice.PressMode.DOWN)
@@ -182,7 +182,7 @@ internal static class SRTGInput
     {
         if (key >= VLKeyCode.SR_Btn_1 && key <= VLKeyCode.SR_Btn_20)
         {
-            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).v;
+            SRThreeGlassesDevice.DeviceTGInput deviceTGinput = SRThreeGlassesDevice.Instance.GetKeyCodeInfo(key).deviceInput;
 
             // Release counts only when the button is no longer held and the mode reads UP. This
             // keeps a re-pressed button from also reporting release.
