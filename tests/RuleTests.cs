@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules and error paths that the jobs rest on.
+/// The rules and error paths that the plug-in's work rests on.
 /// </summary>
 public class RuleTests
 {

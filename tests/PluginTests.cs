@@ -7,9 +7,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job, through the plug-in as the host joins it.
+/// One test for each thing the plug-in does, through the plug-in as the host joins it.
 /// </summary>
-public class JobTests
+public class PluginTests
 {
     [Fact]
     public void DeviceStartAddsItsPartsAndRegistersItsKeys()
